@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using RTLTMPro;
 public class Test : MonoBehaviour
 {   
     public Button button1;

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
 using UnityEngine.SceneManagement;
-using DynamicText;
 using I2.Loc;
 
 public class UIManager : MonoBehaviour

@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Purchasing;
-using TMPro;
 using RotaryHeart.Lib.SerializableDictionary;
 
 public class UI_MARKET : MonoBehaviour, IStoreListener
