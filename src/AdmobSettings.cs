@@ -65,6 +65,23 @@ public class AdmobSettings : ScriptableObject
         }
     }
 
+    public AdSize BannerSize
+    {
+        get
+        {
+            switch (bannerType)
+            {
+                case Admob.Banner.BannerTypes.SMART_BANNER: return AdSize.SmartBanner;
+                case Admob.Banner.BannerTypes.CUSTOM: return new AdSize(BannerWidth, BannerHeight);
+                default: return AdSize.Banner;
+            }
+        }
+    }
+
+    public AdPosition BannerPosition { get { return bannerPosition; } }
+
+    public Admob.AdsMode Test { get { return AdsMode; } }
+
     #region Static Accesors
     public static AdmobSettings Instance
     {

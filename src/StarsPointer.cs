@@ -38,7 +38,7 @@ public class StarsPointer : MonoBehaviour, IDragHandler, IPointerDownHandler
     private void InitRate()
     {
         // Moving last among siblings draws the panel above the rest of the canvas.
-        _panelMain.SetParent(BannerInstance.instance.CANVASSCALER.GetComponent<RectTransform>());
+        _panelMain.SetParent(AdmobBannerSpace.main.CANVAS.GetComponent<RectTransform>());
         _panelMain.localPosition = Vector3.zero;
         _panelMain.localScale = new Vector3(1, 1, 1);
         _panelMain.anchoredPosition = Vector2.zero;

@@ -18,11 +18,10 @@ namespace UnityEngine
             Physics.ignored.Clear(); SceneManager.ClearHandlers(); GUILayout.clicks.Clear();
             Application.platform = RuntimePlatform.LinuxPlayer; Application.OpenedURLs.Clear(); Application.QuitCalls = 0;
             Random.rng = new System.Random(0);
-            ResetHooks?.Invoke();
+            global::PhotonNetwork.Reset();
+            Firebase.Analytics.FirebaseAnalytics.Reset();
+            Purchasing.StoreHost.Reset();
         }
-
-        /// <summary>Other stand-ins clear their state here.</summary>
-        public static event Action ResetHooks;
 
         /// <summary>The code that stands for a scene: it builds the scene's objects.</summary>
         public static void Scene(string name, Action build) => Engine.scenes[name] = build;

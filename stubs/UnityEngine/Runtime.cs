@@ -124,7 +124,14 @@ namespace UnityEngine
     public static class Resources
     {
         internal static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
-        public static Object Load(string path) => assets.TryGetValue(path, out var o) ? o : null;
+        // The host's assets, else a text file shipped in a Resources folder beside the program.
+        public static Object Load(string path)
+        {
+            if (assets.TryGetValue(path, out var o)) return o;
+            string dir = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
+            string file = System.IO.Directory.Exists(dir) ? System.IO.Directory.GetFiles(dir, System.IO.Path.GetFileName(path) + ".*").FirstOrDefault() : null;
+            return file == null ? null : new TextAsset(System.IO.File.ReadAllText(file)) { name = path };
+        }
         public static T Load<T>(string path) where T : Object => Load(path) as T;
     }
 
