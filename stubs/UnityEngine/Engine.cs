@@ -53,9 +53,23 @@ namespace UnityEngine
             if (!b.awoken)
             {
                 b.awoken = true;
+                Serialized(b);
                 Send(b, "Awake");
             }
             if (b.enabledFlag && !b.destroyed && b.go.activeInHierarchy) SetLive(b, true);
+        }
+
+        // As Unity makes them, a serialized list, array or string left unset is empty, not null.
+        internal static void Serialized(Object b)
+        {
+            for (var t = b.GetType(); t != typeof(MonoBehaviour) && t != typeof(ScriptableObject) && t != null; t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.GetValue(b) != null || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
+                    if (f.FieldType == typeof(string)) f.SetValue(b, "");
+                    else if (f.FieldType.IsArray) f.SetValue(b, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                    else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(b, Activator.CreateInstance(f.FieldType));
+                }
         }
 
         internal static void SetLive(Behaviour b, bool on)

@@ -51,7 +51,7 @@ namespace UnityEngine
         public static bool Press(Button b)
         {
             if (!b || !b.isActiveAndEnabled || !b.interactable) return false;
-            b.onClick.Invoke();
+            try { b.onClick.Invoke(); } catch (Exception ex) { Engine.Report(ex); }
             return true;
         }
 

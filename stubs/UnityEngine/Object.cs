@@ -176,7 +176,12 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)Activator.CreateInstance(typeof(T), true);
+        public static T CreateInstance<T>() where T : ScriptableObject
+        {
+            var o = (T)Activator.CreateInstance(typeof(T), true);
+            Engine.Serialized(o);
+            return o;
+        }
     }
 
     public class YieldInstruction { }
