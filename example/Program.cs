@@ -15,6 +15,8 @@ public static class Program
 
     public static void Main(string[] args)
     {
+        // The game's player runs on a phone.
+        Application.platform = RuntimePlatform.Android;
         Start();
         string line;
         while ((line = Console.ReadLine()) != null)

@@ -89,7 +89,7 @@ public static class Scenes
         var carPos = Wiring.Child(platform, "CarPosition").transform;
         new GameObject("ChangeItem").AddComponent<ChangeItem>().Set("transformPos", carPos).Set("brightnessFlares", 0.5f);
         var rotate = new GameObject("TouchRotate").AddComponent<TouchRotate>();
-        rotate.platform = platform; rotate.autorotation = true; rotate.TouchSpeed = 0.2f; rotate.AutoSpeed = 0.5f;
+        rotate.platform = platform; rotate.axis = TouchRotate.Axis.HORIZONTAL; rotate.autorotation = true; rotate.TouchSpeed = 0.2f; rotate.AutoSpeed = 0.5f;
 
         var track = new[] { new Vector3(-6, 2, -6), new Vector3(6, 2, -6), new Vector3(0, 3, 8) }
             .Select((p, i) => { var t = new GameObject("track" + i).transform; t.position = p; return t; }).ToArray();
@@ -111,17 +111,22 @@ public static class Scenes
         multiplayer.GetComponent<PhotonView>().viewID = 1;
         multiplayer.AddComponent<MultiplayerSystem>();
         var quick = Wiring.UI<UIMultiplayerManager>(canvas, "UIMultiplayerManager");
-        quick.buttonQuickMatchSearch = Wiring.UI<Button>(canvas, "QuickMatch");
-        quick.buttonCancelSearch = Wiring.UI<Button>(canvas, "CancelSearch");
+        var panel = menu.Get<GameObject>("panelMenu").transform;
+        quick.buttonQuickMatchSearch = Wiring.UI<Button>(panel, "QuickMatch");
+        quick.buttonCancelSearch = Wiring.UI<Button>(panel, "CancelSearch");
     }
 
     static UI_MARKET.GoodsController Good(Transform window, string name, UI_MARKET.GoodsType type, int value, float price, string sku)
     {
         var row = Wiring.UI<GoodsInfo>(window, "Row_" + sku);
-        row.AutoWire(row.transform);
-        row.Get<Button>("btnPurchase").name = "Buy_" + sku;
-        return new UI_MARKET.GoodsController().Set("name", name).Set("type", type).Set("value", value).Set("price", price).Set("info", row)
+        var buy = Wiring.UI<Button>(row.transform, "Buy_" + sku);
+        row.Set("btnPurchase", buy).Set("onDragButtonInScroll", buy.gameObject.AddComponent<OnDragButtonInScroll>()).AutoWire(row.transform);
+        var good = new UI_MARKET.GoodsController().Set("name", name).Set("type", type).Set("value", value).Set("price", price).Set("info", row)
             .Set("googlePlaySKU", sku).Set("appleAppStoreSKU", sku).Set("productType", type == UI_MARKET.GoodsType.COINS ? UnityEngine.Purchasing.ProductType.Consumable : UnityEngine.Purchasing.ProductType.NonConsumable);
+        // The row's texts as the editor's "setup products details" saved them.
+        good.UpdateName();
+        good.UpdateValue();
+        return good;
     }
 
     static void Game()

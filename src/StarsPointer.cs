@@ -107,6 +107,8 @@ public class StarsPointer : MonoBehaviour, IDragHandler, IPointerDownHandler
 
     private void Close()
     {
+        // Gameplay goes on once the prompt closes.
+        Time.timeScale = 1;
         Destroy(_panelMain.gameObject);
     }
 

@@ -16,6 +16,8 @@ public abstract class GameTest : EngineTest
         foreach (var (type, field) in new[] { (typeof(AdmobAd), "<banner>k__BackingField"), (typeof(AdmobAd), "<rewardedVideo>k__BackingField"),
             (typeof(UI_MARKET), "m_StoreController"), (typeof(UI_MARKET), "m_StoreExtensionProvider") })
             type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        typeof(AdmobSettings).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        typeof(JalleLix.GoogleFirebase.DS_Analytics).GetField("firebaseInitialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
     }
 
     protected static void Start(bool confirmLegal = true)
