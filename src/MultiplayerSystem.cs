@@ -51,6 +51,7 @@ public class MultiplayerSystem : MonoBehaviour
 				Destroy(gameObject);
 			}
 		}
+		Init();
 	}
 
 	public static void StartGame(GameMode mode, GameSettings settings = null)
@@ -191,7 +192,8 @@ public class MultiplayerSystem : MonoBehaviour
 	[PunRPC]
 	void StartMatch(int arenaID)
 	{
-		Game.Settings.ArenaID = arenaID;
+		// Kept where the Game scene reads its arena, so every client plays the host's one.
+		PlayerPrefs.SetInt("gamearena", arenaID);
 		PhotonNetwork.LoadLevel("Game");
 	}
 
@@ -236,6 +238,7 @@ public class MultiplayerSystem : MonoBehaviour
 			switch (Game.Settings.Server)
 			{
 				case ServerMode.RANDOM:
+					RandomRoom(RoomTask.JOIN);
 					break;
 				case ServerMode.CUSTOM_CREATE:
 					break;

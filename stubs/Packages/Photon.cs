@@ -69,8 +69,10 @@ public class Room
     public bool IsVisible { get; set; } = true;
     public Hashtable CustomProperties { get; internal set; } = new Hashtable();
     internal readonly List<PhotonPlayer> players = new List<PhotonPlayer>();
-    internal int masterID;
+    internal int masterID, lastActor;
     public int PlayerCount => players.Count;
+    // Actor numbers count up from 1 in each room.
+    internal PhotonPlayer NewPlayer(string name, bool local) => new PhotonPlayer(++lastActor, local) { NickName = name };
 }
 
 public class FriendInfo
@@ -137,7 +139,7 @@ public static class PhotonNetwork
     static readonly List<Room> rooms = new List<Room>();
     static readonly List<(string name, object[] args)> queue = new List<(string, object[])>();
     internal static readonly List<(int view, string method, PhotonTargets target, object[] args)> sentRPCs = new List<(int, string, PhotonTargets, object[])>();
-    static int nextPlayerID, nextViewID, nextRoom;
+    static int nextViewID, nextRoom;
     static PhotonHandler handler;
 
     public static PhotonPlayer player { get; private set; } = new PhotonPlayer(-1, true);
@@ -184,7 +186,6 @@ public static class PhotonNetwork
         EnsureHandler();
         connected = true;
         CloudRegion = region;
-        player = new PhotonPlayer(++nextPlayerID, true) { NickName = player.NickName };
         Queue("OnConnectedToPhoton");
         Queue("OnConnectedToMaster");
         return true;
@@ -240,6 +241,7 @@ public static class PhotonNetwork
     static void Enter(Room r, bool created)
     {
         insideLobby = false;
+        player = r.NewPlayer(player.NickName, true);
         r.players.Add(player);
         if (created || r.players.Count == 1) r.masterID = player.ID;
         room = r;
@@ -257,6 +259,7 @@ public static class PhotonNetwork
             else if (room.masterID == player.ID) room.masterID = room.players.Min(p => p.ID);
             room = null;
         }
+        player = new PhotonPlayer(-1, true) { NickName = player.NickName };
         connected = insideLobby = false;
         Queue("OnDisconnectedFromPhoton");
     }
@@ -294,14 +297,13 @@ public static class PhotonNetwork
     internal static void Reset()
     {
         rooms.Clear(); queue.Clear(); sentRPCs.Clear(); Friends.Clear();
-        connected = insideLobby = false; room = null; handler = null;
+        connected = insideLobby = false; room = null; handler = null; nextViewID = nextRoom = 0;
         player = new PhotonPlayer(-1, true);
         sendRate = 20; sendRateOnSerialize = 10;
     }
 
     // Host side.
     internal static IList<Room> Rooms => rooms;
-    internal static int NewPlayerID() => ++nextPlayerID;
 }
 
 /// <summary>The Photon stand-in's host side, for example/ and tests only.</summary>
@@ -311,7 +313,7 @@ public static class PhotonHost
     public static Room OpenRoom(string name, byte maxPlayers, Hashtable properties, params string[] players)
     {
         var r = new Room { Name = name, MaxPlayers = maxPlayers, CustomProperties = properties ?? new Hashtable() };
-        foreach (var n in players) r.players.Add(new PhotonPlayer(PhotonNetwork.NewPlayerID(), false) { NickName = n });
+        foreach (var n in players) r.players.Add(r.NewPlayer(n, false));
         r.masterID = r.players.FirstOrDefault()?.ID ?? 0;
         PhotonNetwork.Rooms.Add(r);
         if (PhotonNetwork.insideLobby) PhotonNetwork.Queue("OnReceivedRoomListUpdate");
@@ -321,7 +323,7 @@ public static class PhotonHost
     /// <summary>Another player joins the local player's room.</summary>
     public static PhotonPlayer Join(string nickName)
     {
-        var p = new PhotonPlayer(PhotonNetwork.NewPlayerID(), false) { NickName = nickName };
+        var p = PhotonNetwork.room.NewPlayer(nickName, false);
         PhotonNetwork.room.players.Add(p);
         PhotonNetwork.Queue("OnPhotonPlayerConnected", p);
         return p;
