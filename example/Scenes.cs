@@ -156,7 +156,7 @@ public static class Scenes
             ("textCamPos", "menuPauseSettingsUI"), ("textDistance", "menuPauseSettingsUI"), ("textHeight", "menuPauseSettingsUI"), ("textAngle", "menuPauseSettingsUI"),
             ("textDefCamPos", "menuPauseSettingsUI"), ("textSlowMotion", "menuPauseSettingsUI"), ("textAudio", "menuPauseSettingsUI"),
             ("textMusic", "menuPauseSettingsUI"), ("textSounds", "menuPauseSettingsUI"),
-            ("menuFinishUI", "FinishUI"), ("btnFinishSpectate", "FinishUI"), ("btnFinishRestart", "FinishUI"), ("btnFinishMenu", "FinishUI"),
+            ("menuFinishUI", "FinishUI"), ("btnFinishRestart", "FinishUI"), ("btnFinishMenu", "FinishUI"),
             ("videoReward", "FinishUI"), ("rankHead", "FinishUI"), ("textScoresTitle", "FinishUI"), ("textFinishRank", "rankHead"),
             ("textFinishName", "rankHead"), ("textFinishScores", "rankHead"), ("textFinishSpectate", "btnFinishSpectate"),
             ("textFinishRestart", "btnFinishRestart"), ("textFinishMenu", "btnFinishMenu"));
