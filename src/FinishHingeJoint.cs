@@ -59,9 +59,9 @@ public class FinishHingeJoint : MonoBehaviour {
 		{
 			return;
 		}
-		// Runs when the controller's isBoom flag is false, restarting the coroutine each frame
+		// Runs once the controller's isBoom flag is set, restarting the coroutine each frame
 		// until isCrashed is set.
-		if (!CarControlScript.isBoom && isCrashed == false)
+		if (CarControlScript.isBoom && isCrashed == false)
         {
             StartCoroutine("CrashCarAfterBoom");
         }
