@@ -175,6 +175,10 @@ public class AdsTests : GameTest
         AdmobAd.banner.Show();
         Assert.Equal(new Vector2(0, 0), bannerRect.anchorMin);
         Assert.False(view.LastRequest.Extras.ContainsKey("npa"));
+        float landscape = bannerRect.sizeDelta.y;
+        EngineHost.ScreenSize(1080, 1920);
+        Assert.Equal(landscape * 1920 / 1080, bannerRect.sizeDelta.y, 2);
+        Assert.Equal(-bannerRect.sizeDelta.y, space.CONTENT.sizeDelta.y, 3);
     }
 
     [Fact]

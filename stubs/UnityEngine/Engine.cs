@@ -77,6 +77,8 @@ namespace UnityEngine
             if (b.live == on) return;
             b.live = on;
             Send(b, on ? "OnEnable" : "OnDisable");
+            // An enabled UI object is laid out, which gives its rect its size.
+            if (on && b.transform is RectTransform) Send(b, "OnRectTransformDimensionsChange");
         }
 
         internal static void WakeSleeping()

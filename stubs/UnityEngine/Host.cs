@@ -17,6 +17,7 @@ namespace UnityEngine
             Resources.assets.Clear(); AssetBundle.files.Clear(); AssetBundleCreateRequest.loading.Clear();
             Physics.ignored.Clear(); SceneManager.ClearHandlers(); GUILayout.clicks.Clear();
             Application.platform = RuntimePlatform.LinuxPlayer; Application.OpenedURLs.Clear(); Application.QuitCalls = 0;
+            Screen.width = 1920; Screen.height = 1080;
             Random.rng = new System.Random(0);
             global::PhotonNetwork.Reset();
             Firebase.Analytics.FirebaseAnalytics.Reset();
@@ -65,6 +66,13 @@ namespace UnityEngine
         public static void Mouse(Vector3 position, bool held) { Input.mousePosition = position; Input.held[0] = held; }
         public static void Touches(params Touch[] touches) => Input.touchList = touches;
         public static void Key(KeyCode key) => Input.keys.Add(key);
+
+        /// <summary>The screen turns or resizes: every UI object is told its rect changed.</summary>
+        public static void ScreenSize(int width, int height)
+        {
+            Screen.width = width; Screen.height = height;
+            foreach (var b in Engine.Live().Where(b => b.transform is RectTransform)) Engine.Send(b, "OnRectTransformDimensionsChange");
+        }
 
         public static void PointerDown(GameObject g, Vector2 at) { foreach (var h in g.GetComponents<IPointerDownHandler>()) h.OnPointerDown(new PointerEventData { position = at }); }
         public static void PointerUp(GameObject g, Vector2 at) { foreach (var h in g.GetComponents<IPointerUpHandler>()) h.OnPointerUp(new PointerEventData { position = at }); }
