@@ -36,11 +36,9 @@ namespace GoogleMobileAds.Api
     public class BannerView
     {
         public string AdUnitId { get; }
-        public AdSize Size { get; }
-        public AdPosition Position { get; }
         public AdRequest LastRequest { get; private set; }
         public bool IsShown { get; private set; }
-        public BannerView(string adUnitId, AdSize size, AdPosition position) { AdUnitId = adUnitId; Size = size; Position = position; }
+        public BannerView(string adUnitId, AdSize size, AdPosition position) { AdUnitId = adUnitId; }
         public void LoadAd(AdRequest request) { LastRequest = request; IsShown = true; }
         public void Show() => IsShown = true;
         public void Hide() => IsShown = false;

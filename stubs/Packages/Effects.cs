@@ -14,7 +14,7 @@ namespace UnityEngine.UI.Extensions
 
 namespace UnityStandardAssets.ImageEffects
 {
-    public class MotionBlur : MonoBehaviour { public float blurAmount = 0.8f; }
+    public class MotionBlur : MonoBehaviour { }
 }
 
 public class ShadowProjector : MonoBehaviour

@@ -42,8 +42,7 @@ public class PhotonPlayer
 {
     public int ID { get; }
     public string NickName { get; set; } = "";
-    public bool IsLocal { get; }
-    internal PhotonPlayer(int id, bool local) { ID = id; IsLocal = local; }
+    internal PhotonPlayer(int id) { ID = id; }
     public override string ToString() => $"#{ID:00} '{NickName}'";
 }
 
@@ -72,7 +71,7 @@ public class Room
     internal int masterID, lastActor;
     public int PlayerCount => players.Count;
     // Actor numbers count up from 1 in each room.
-    internal PhotonPlayer NewPlayer(string name, bool local) => new PhotonPlayer(++lastActor, local) { NickName = name };
+    internal PhotonPlayer NewPlayer(string name) => new PhotonPlayer(++lastActor) { NickName = name };
 }
 
 public class FriendInfo
@@ -95,7 +94,6 @@ public class PhotonStream
     readonly List<object> data = new List<object>();
     int read;
     public bool isWriting { get; }
-    public bool isReading => !isWriting;
     public PhotonStream(bool write, object[] incoming = null) { isWriting = write; if (incoming != null) data.AddRange(incoming); }
     public void SendNext(object o) => data.Add(o);
     public object ReceiveNext() => data[read++];
@@ -142,7 +140,7 @@ public static class PhotonNetwork
     static int nextViewID, nextRoom;
     static PhotonHandler handler;
 
-    public static PhotonPlayer player { get; private set; } = new PhotonPlayer(-1, true);
+    public static PhotonPlayer player { get; private set; } = new PhotonPlayer(-1);
     public static bool connected { get; private set; }
     public static bool insideLobby { get; private set; }
     public static Room room { get; private set; }
@@ -241,7 +239,7 @@ public static class PhotonNetwork
     static void Enter(Room r, bool created)
     {
         insideLobby = false;
-        player = r.NewPlayer(player.NickName, true);
+        player = r.NewPlayer(player.NickName);
         r.players.Add(player);
         if (created || r.players.Count == 1) r.masterID = player.ID;
         room = r;
@@ -259,7 +257,7 @@ public static class PhotonNetwork
             else if (room.masterID == player.ID) room.masterID = room.players.Min(p => p.ID);
             room = null;
         }
-        player = new PhotonPlayer(-1, true) { NickName = player.NickName };
+        player = new PhotonPlayer(-1) { NickName = player.NickName };
         connected = insideLobby = false;
         Queue("OnDisconnectedFromPhoton");
     }
@@ -298,7 +296,7 @@ public static class PhotonNetwork
     {
         rooms.Clear(); queue.Clear(); sentRPCs.Clear(); Friends.Clear();
         connected = insideLobby = false; room = null; handler = null; nextViewID = nextRoom = 0;
-        player = new PhotonPlayer(-1, true);
+        player = new PhotonPlayer(-1);
         sendRate = 20; sendRateOnSerialize = 10;
     }
 
@@ -313,7 +311,7 @@ public static class PhotonHost
     public static Room OpenRoom(string name, byte maxPlayers, Hashtable properties, params string[] players)
     {
         var r = new Room { Name = name, MaxPlayers = maxPlayers, CustomProperties = properties ?? new Hashtable() };
-        foreach (var n in players) r.players.Add(r.NewPlayer(n, false));
+        foreach (var n in players) r.players.Add(r.NewPlayer(n));
         r.masterID = r.players.FirstOrDefault()?.ID ?? 0;
         PhotonNetwork.Rooms.Add(r);
         if (PhotonNetwork.insideLobby) PhotonNetwork.Queue("OnReceivedRoomListUpdate");
@@ -323,7 +321,7 @@ public static class PhotonHost
     /// <summary>Another player joins the local player's room.</summary>
     public static PhotonPlayer Join(string nickName)
     {
-        var p = PhotonNetwork.room.NewPlayer(nickName, false);
+        var p = PhotonNetwork.room.NewPlayer(nickName);
         PhotonNetwork.room.players.Add(p);
         PhotonNetwork.Queue("OnPhotonPlayerConnected", p);
         return p;

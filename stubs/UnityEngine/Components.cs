@@ -18,9 +18,9 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        public Vector3 velocity, angularVelocity;
-        public bool isKinematic, useGravity = true;
-        public float mass = 1, maxAngularVelocity = 7;
+        public Vector3 velocity;
+        public bool isKinematic;
+        public float maxAngularVelocity = 7;
         public RigidbodyConstraints constraints;
         public RigidbodyInterpolation interpolation;
     }
@@ -29,11 +29,10 @@ namespace UnityEngine
     {
         public bool enabled = true, isTrigger;
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
-        public Vector3 center;
         public Vector3 size = Vector3.one;
         internal bool Hit(Ray ray, out float distance)
         {
-            Vector3 c = transform.TransformPoint(center), half = Vector3.Scale(size, transform.lossyScale) / 2;
+            Vector3 c = transform.position, half = Vector3.Scale(size, transform.lossyScale) / 2;
             float near = 0, far = float.MaxValue;
             distance = 0;
             for (int i = 0; i < 3; i++)
@@ -53,12 +52,12 @@ namespace UnityEngine
         }
     }
     public class BoxCollider : Collider { }
-    public class MeshCollider : Collider { public bool convex; }
-    public class WheelCollider : Collider { public float steerAngle, motorTorque, brakeTorque, rpm; }
+    public class MeshCollider : Collider { }
+    public class WheelCollider : Collider { public float steerAngle; }
 
     public struct JointLimits { public float min, max; }
-    public class Joint : Component { public float breakForce = float.PositiveInfinity; public Rigidbody connectedBody; }
-    public class HingeJoint : Joint { public JointLimits limits; public bool useLimits; }
+    public class Joint : Component { public float breakForce = float.PositiveInfinity; }
+    public class HingeJoint : Joint { public JointLimits limits; }
 
     public class Collision
     {
@@ -108,12 +107,11 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1, minDistance = 1, pitch = 1;
-        public bool loop, mute;
+        public float volume = 1, minDistance = 1;
         float startedAt = -1;
         internal AudioClip lastOneShot;
         internal int oneShots;
-        public bool isPlaying => clip && startedAt >= 0 && (loop || Time.realtimeSinceStartup - startedAt < clip.length);
+        public bool isPlaying => clip && startedAt >= 0 && Time.realtimeSinceStartup - startedAt < clip.length;
         public void Play() => startedAt = Time.realtimeSinceStartup;
         public void Stop() => startedAt = -1;
         public void PlayOneShot(AudioClip c) { lastOneShot = c; oneShots++; }
@@ -121,7 +119,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour { public float fieldOfView = 60; }
     public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
-    public class Light : Behaviour { public LightType type = LightType.Point; public float intensity = 1; }
+    public class Light : Behaviour { public LightType type = LightType.Point; }
     public class LensFlare : Behaviour { public float brightness = 1; }
 
     public class ParticleSystem : Component

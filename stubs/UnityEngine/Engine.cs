@@ -271,7 +271,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
         {
-            var g = new GameObject(true) { objName = src.objName, tag = src.tag, layer = src.layer, activeSelfFlag = src.activeSelfFlag };
+            var g = new GameObject(true) { objName = src.objName, tag = src.tag, activeSelfFlag = src.activeSelfFlag };
             map[src] = g;
             foreach (var c in src.components.Where(c => !c.destroyed))
             {

@@ -75,7 +75,6 @@ namespace UnityEngine
         }
 
         public static void PointerDown(GameObject g, Vector2 at) { foreach (var h in g.GetComponents<IPointerDownHandler>()) h.OnPointerDown(new PointerEventData { position = at }); }
-        public static void PointerUp(GameObject g, Vector2 at) { foreach (var h in g.GetComponents<IPointerUpHandler>()) h.OnPointerUp(new PointerEventData { position = at }); }
         public static void Drag(GameObject g, Vector2 at)
         {
             foreach (var h in g.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(new PointerEventData { position = at });

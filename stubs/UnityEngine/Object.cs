@@ -15,7 +15,6 @@ namespace UnityEngine
         internal string objName = "";
 
         public virtual string name { get => objName; set => objName = value; }
-        public int GetInstanceID() => id;
 
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
         public static implicit operator bool(Object o) => !IsNull(o);
@@ -34,7 +33,6 @@ namespace UnityEngine
         }
 
         public static void Destroy(Object obj, float t = 0f) => Engine.Destroy(obj, t);
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object obj)
         {
             var go = obj as GameObject ?? (obj as Component)?.gameObject;
@@ -57,7 +55,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfFlag = true, keep, asset;
         public string tag = "Untagged";
-        public int layer;
         public Transform transform { get; internal set; }
         public GameObject gameObject => this;
 
@@ -89,8 +86,6 @@ namespace UnityEngine
             activeSelfFlag = value;
             if (was != activeInHierarchy) Engine.ActivationChanged(this, !was);
         }
-
-        public bool CompareTag(string t) => tag == t;
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
@@ -134,7 +129,6 @@ namespace UnityEngine
         public Transform transform => go.transform;
         public override string name { get => go.name; set => go.name = value; }
         public string tag { get => go.tag; set => go.tag = value; }
-        public bool CompareTag(string t) => go.tag == t;
         public T GetComponent<T>() => go.GetComponent<T>();
         public Component GetComponent(Type t) => go.GetComponent(t);
         public T[] GetComponents<T>() => go.GetComponents<T>();
@@ -171,7 +165,6 @@ namespace UnityEngine
         }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, methodName);
-        public void StopAllCoroutines() => Engine.StopCoroutines(this, null);
     }
 
     public class ScriptableObject : Object

@@ -14,8 +14,6 @@ namespace UnityEngine
         public const float Step = 0.02f;
         public static float timeScale = 1;
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime => Step;
-        public static float fixedDeltaTime = Step;
         public static float time { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
@@ -32,7 +30,6 @@ namespace UnityEngine
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position, deltaPosition;
         public TouchPhase phase;
     }
@@ -88,11 +85,9 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") => store.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static void SetInt(string key, int value) => store[key] = value;
         public static void SetFloat(string key, float value) => store[key] = value;
-        public static void SetString(string key, string value) => store[key] = value;
         public static bool HasKey(string key) => store.ContainsKey(key);
         public static void DeleteKey(string key) => store.Remove(key);
         public static void DeleteAll() => store.Clear();
-        public static void Save() { }
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
@@ -172,7 +167,6 @@ namespace UnityEngine
         static HashSet<string> frameClicks = new HashSet<string>();
         internal static void BeginFrame() { Drawn.Clear(); frameClicks = new HashSet<string>(clicks); clicks.Clear(); }
         public static void Label(string text, GUIStyle style) => Drawn.Add(text);
-        public static void Label(string text) => Drawn.Add(text);
         public static bool Button(string text) { Drawn.Add("[" + text + "]"); return frameClicks.Remove(text); }
     }
 
