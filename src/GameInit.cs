@@ -39,7 +39,7 @@ public class GameInit : MonoBehaviour
 	{
 		instance = this;
 		TimerSec = Game.Settings.TimerHit;
-		numberOfPlayers = Game.IsOnline ? PhotonNetwork.room.PlayerCount : Game.Settings.MaxPlayers;
+		numberOfPlayers = Game.Settings.MaxPlayers;
 
 		GameObject arena = Instantiate(Load(ASSETBUNDLES.KeyArenas, pathArenas, ContentManager.Arenas[PlayerPrefs.GetInt("gamearena")].name));
 		arenaManager = arena.GetComponent<ArenaManager>();
