@@ -105,9 +105,8 @@ public class PhotonView : UnityEngine.MonoBehaviour
     public int viewID;
     public ViewSynchronization synchronization = ViewSynchronization.UnreliableOnChange;
     internal int ownerID;
-    public PhotonPlayer owner => PhotonNetwork.room?.players.FirstOrDefault(p => p.ID == ownerID);
-    public bool isSceneView => ownerID == 0;
-    public bool isMine => !PhotonNetwork.connected || (isSceneView ? PhotonNetwork.isMasterClient : ownerID == PhotonNetwork.player.ID);
+    // A scene object (owner 0) is the master client's.
+    public bool isMine => !PhotonNetwork.connected || (ownerID == 0 ? PhotonNetwork.isMasterClient : ownerID == PhotonNetwork.player.ID);
 
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
