@@ -276,8 +276,7 @@ public static class PhotonNetwork
         var g = UnityEngine.Object.Instantiate(prefab, position, rotation);
         foreach (var v in g.GetComponentsInChildren<PhotonView>(true)) { v.viewID = ++nextViewID; v.ownerID = owner?.ID ?? 0; }
         var info = new PhotonMessageInfo { sender = owner, photonView = g.GetComponent<PhotonView>(), timestamp = ServerTimestamp };
-        foreach (var b in g.GetComponents<UnityEngine.MonoBehaviour>())
-            b.GetType().GetMethod("OnPhotonInstantiate", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(b, new object[] { info });
+        foreach (var b in g.GetComponents<UnityEngine.MonoBehaviour>()) Engine.Send(b, "OnPhotonInstantiate", info);
         return g;
     }
 
@@ -359,8 +358,7 @@ public static class PhotonHost
     static object[] Serialize(PhotonView view, PhotonStream stream, PhotonPlayer sender = null)
     {
         var info = new PhotonMessageInfo { sender = sender ?? PhotonNetwork.player, photonView = view, timestamp = PhotonNetwork.ServerTimestamp };
-        foreach (var b in view.GetComponents<UnityEngine.MonoBehaviour>())
-            b.GetType().GetMethod("OnPhotonSerializeView", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(b, new object[] { stream, info });
+        foreach (var b in view.GetComponents<UnityEngine.MonoBehaviour>()) Engine.Send(b, "OnPhotonSerializeView", stream, info);
         return stream.ToArray();
     }
 }

@@ -118,11 +118,11 @@ namespace UnityEngine
             return methods[(type, name)] = m;
         }
 
-        internal static bool Send(Component c, string name, params object[] args)
+        internal static void Send(Component c, string name, params object[] args)
         {
-            if (!(c is MonoBehaviour) || c.destroyed) return false;
+            if (!(c is MonoBehaviour) || c.destroyed) return;
             var m = FindMethod(c.GetType(), name);
-            if (m == null) return false;
+            if (m == null) return;
             int n = m.GetParameters().Length;
             try
             {
@@ -130,7 +130,6 @@ namespace UnityEngine
                 if (r is IEnumerator e) StartCoroutine((MonoBehaviour)c, e, name);
             }
             catch (TargetInvocationException ex) { Report(ex.InnerException); }
-            return true;
         }
 
         internal static void Report(Exception ex)
