@@ -40,7 +40,7 @@ public static class Program
                 case "hit":
                     var cars = parts[1].Split(' ').Select(n => Car(int.Parse(n))).ToArray();
                     if (cars.Length != 2 || cars.Any(c => !c)) { Console.WriteLine("no cars " + parts[1]); break; }
-                    Hit(cars[0], cars[1]);
+                    Hit(cars[0], cars[1], HitSpeed);
                     Run(FramesAfterClick);
                     break;
                 case "join":
@@ -104,12 +104,12 @@ public static class Program
         return UnityEngine.Object.FindObjectsOfType<RCCCarControllerV2>().FirstOrDefault(c => c.playerData == players[n - 1]);
     }
 
-    /// <summary>A crash as the physics engine reports it: the first car, driven for a frame, runs into
-    /// the second.</summary>
-    static void Hit(RCCCarControllerV2 by, RCCCarControllerV2 target)
+    /// <summary>A crash as the physics engine reports it: the first car, driven at the speed (m/s) for
+    /// a frame, runs into the second.</summary>
+    public static void Hit(RCCCarControllerV2 by, RCCCarControllerV2 target, float speed)
     {
         var body = by.GetComponent<Rigidbody>();
-        body.velocity = by.transform.forward * HitSpeed;
+        body.velocity = by.transform.forward * speed;
         EngineHost.Frames(1);
         EngineHost.Collide(by.GetComponent<Collider>(), target.GetComponent<Collider>(), body.velocity - target.GetComponent<Rigidbody>().velocity);
         body.velocity = Vector3.zero;

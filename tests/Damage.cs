@@ -86,11 +86,11 @@ public class DamageTests : MatchTest
         var hinge = door.GetComponent<HingeJoint>();
         Assert.Equal((0f, 0f), (hinge.limits.min, hinge.limits.max));
         Assert.Same(bots[0].transform, door.transform.parent);
-        Hit(Mine, bots[0], 10);
+        Program.Hit(Mine, bots[0], 10);
         Assert.Equal((-60f, 0f), (hinge.limits.min, hinge.limits.max));
-        Hit(Mine, bots[0], 10);
+        Program.Hit(Mine, bots[0], 10);
         Assert.Equal(150, hinge.breakForce);
-        Hit(Mine, bots[0], 10);
+        Program.Hit(Mine, bots[0], 10);
         EngineHost.Frames(1);
         Assert.Null(door.transform.parent);
         Assert.False(hinge);
@@ -98,7 +98,7 @@ public class DamageTests : MatchTest
 
         var kept = Door(bots[1]);
         kept.AlwaysOnCar = true;
-        for (int i = 0; i < 3; i++) Hit(Mine, bots[1], 10);
+        for (int i = 0; i < 3; i++) Program.Hit(Mine, bots[1], 10);
         EngineHost.Frames(1);
         Assert.Same(bots[1].transform, kept.transform.parent);
         Assert.True(kept.GetComponent<HingeJoint>());

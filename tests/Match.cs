@@ -19,16 +19,6 @@ public abstract class MatchTest : GameTest
         Click("btnStart");
         EngineHost.Seconds(6);
     }
-
-    /// <summary>The first car, the faster, runs into the second.</summary>
-    protected static void Hit(RCCCarControllerV2 by, RCCCarControllerV2 target, float impact)
-    {
-        by.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, impact);
-        target.GetComponent<Rigidbody>().velocity = Vector3.zero;
-        EngineHost.Frames(1);
-        EngineHost.Collide(by.GetComponent<Collider>(), target.GetComponent<Collider>(), new Vector3(0, 0, impact));
-        by.GetComponent<Rigidbody>().velocity = Vector3.zero;
-    }
 }
 
 public class MatchStartTests : MatchTest
@@ -81,7 +71,7 @@ public class HudTests : MatchTest
         Assert.True(timer.fontSize > start);
 
         var bot = Bots[0];
-        Hit(Mine, bot, 40);
+        Program.Hit(Mine, bot, 40);
         Assert.Equal(40, Mine.playerData.player.scores);
         Assert.True(Mine.carTimeTimer < 0.1f);
         Assert.Equal(0.6f, bot.size, 3);
@@ -92,7 +82,7 @@ public class HudTests : MatchTest
         EngineHost.Seconds(1.2f);
         Assert.False(popup);
 
-        Hit(bot, Mine, 30);
+        Program.Hit(bot, Mine, 30);
         Assert.Equal(30, bot.playerData.player.scores);
         EngineHost.Frames(1);
         Assert.Equal(0.7f, UIManager.main.healthBar.GetComponent<Scrollbar>().size, 3);
@@ -156,7 +146,7 @@ public class FinishTests : MatchTest
     {
         Fight();
         var bots = Bots;
-        for (int i = 0; i < bots.Count; i++) Hit(Mine, bots[i], i == 0 ? 101 : 100);
+        for (int i = 0; i < bots.Count; i++) Program.Hit(Mine, bots[i], i == 0 ? 101 : 100);
         EngineHost.Seconds(5);
         Assert.True(UI<GameObject>("FinishUI").activeSelf);
         Assert.False(UI<Button>("btnFinishSpectate").gameObject.activeSelf);
@@ -246,12 +236,12 @@ public class CarRuleTests : MatchTest
         Click("btnStart");
         EngineHost.Seconds(1);
         var bot = Bots[0];
-        Hit(Mine, bot, 50);
+        Program.Hit(Mine, bot, 50);
         Assert.Equal(0, Mine.playerData.player.scores);
         EngineHost.Seconds(5);
         EngineHost.Collide(Mine.GetComponent<Collider>(), bot.GetComponent<Collider>(), new Vector3(0, 0, 50));
         Assert.Equal(0, Mine.playerData.player.scores + bot.playerData.player.scores);
-        Hit(bot, Mine, 20);
+        Program.Hit(bot, Mine, 20);
         Assert.Equal((0, 20), (Mine.playerData.player.scores, bot.playerData.player.scores));
         Assert.Equal(1f, bot.size);
     }
