@@ -72,6 +72,14 @@ public class Room
     public int PlayerCount => players.Count;
     // Actor numbers count up from 1 in each room.
     internal PhotonPlayer NewPlayer(string name) => new PhotonPlayer(++lastActor) { NickName = name };
+    /// <summary>A player goes; if it was the master, the lowest ID left takes over. True when it passed.</summary>
+    internal bool Remove(PhotonPlayer p)
+    {
+        players.Remove(p);
+        if (masterID != p.ID || players.Count == 0) return false;
+        masterID = players.Min(x => x.ID);
+        return true;
+    }
 }
 
 public class FriendInfo
@@ -251,9 +259,8 @@ public static class PhotonNetwork
         if (!connected) return;
         if (room != null)
         {
-            room.players.Remove(player);
+            room.Remove(player);
             if (room.players.Count == 0) rooms.Remove(room);
-            else if (room.masterID == player.ID) room.masterID = room.players.Min(p => p.ID);
             room = null;
         }
         player = new PhotonPlayer(-1) { NickName = player.NickName };
@@ -329,13 +336,9 @@ public static class PhotonHost
     public static void Leave(PhotonPlayer p)
     {
         var r = PhotonNetwork.room;
-        r.players.Remove(p);
+        bool passed = r.Remove(p);
         PhotonNetwork.Queue("OnPhotonPlayerDisconnected", p);
-        if (r.masterID == p.ID)
-        {
-            r.masterID = r.players.Min(x => x.ID);
-            PhotonNetwork.Queue("OnMasterClientSwitched", r.players.First(x => x.ID == r.masterID));
-        }
+        if (passed) PhotonNetwork.Queue("OnMasterClientSwitched", r.players.First(x => x.ID == r.masterID));
     }
 
     /// <summary>A remote player's PhotonNetwork.Instantiate arrives.</summary>
