@@ -105,15 +105,25 @@ public static class Program
     }
 
     /// <summary>A crash as the physics engine reports it: the first car, driven at the speed (m/s) for
-    /// a frame, runs into the second.</summary>
+    /// a frame, runs into the second. Another phone's car runs with the state its phone sends, and
+    /// is sent stopped after the crash.</summary>
     public static void Hit(RCCCarControllerV2 by, RCCCarControllerV2 target, float speed)
     {
         var body = by.GetComponent<Rigidbody>();
+        var view = by.GetComponent<PhotonView>();
+        bool remote = view && !view.isMine;
         body.velocity = by.transform.forward * speed;
+        if (remote) Send(view, by, body.velocity);
         EngineHost.Frames(1);
         EngineHost.Collide(by.GetComponent<Collider>(), target.GetComponent<Collider>(), body.velocity - target.GetComponent<Rigidbody>().velocity);
         body.velocity = Vector3.zero;
+        if (remote) Send(view, by, Vector3.zero);
     }
+
+    /// <summary>The car's state as its owner's phone sends it, at the given velocity.</summary>
+    static void Send(PhotonView view, RCCCarControllerV2 car, Vector3 velocity) =>
+        PhotonHost.Read(view, new object[] { velocity, car.transform.position, car.transform.rotation, velocity.magnitude * 3.6f,
+            car.FrontLeftWheelCollider.steerAngle, car._rotationValueFL }, PhotonNetwork.playerList.First(p => p.ID == car.playerData.player.networkID));
 
     /// <summary>Prints the active scene's texts, buttons, sliders and toggles, and the debug menu's buttons.</summary>
     public static void Screen()
