@@ -43,8 +43,7 @@ public class LOADING : MonoBehaviour
     {
         get
         {
-            // Open means alpha is exactly 1. During a fade-out IsOpen is false, so a second Hide
-            // returns at once and queues its callback without waiting for the fade.
+            // Open means alpha is exactly 1, so IsOpen is false during either fade.
             return (main.canvasGroup.alpha == 1);
         }
     }
@@ -253,7 +252,8 @@ public class LOADING : MonoBehaviour
     //Hide Group of canvas with Coroutine Tween
     private void HideGroupFull (bool instant = false, UnityAction call = null)
     {
-        if (!IsOpen)
+        // Only a fully hidden overlay has nothing to hide: a Hide during the fade-in reverses it.
+        if (canvasGroup.alpha == 0)
         {
             if (call != null)
             {

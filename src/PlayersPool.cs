@@ -103,8 +103,9 @@ public class PlayersPool : MonoBehaviour
 
 	public void OnLoaded(int networkID)
 	{
-		int pos = GetID(networkID);
-		// An unknown networkID gives -2, which throws here.
+		// The record is looked up in players itself: GetID indexes the room list until every
+		// player has a record. An unknown networkID gives -1, which throws here.
+		int pos = players.FindIndex(x => x.player.networkID == networkID);
 		players[pos].player.IsLoaded = true;
 	}
 

@@ -43,6 +43,13 @@ public class TouchRotate : MonoBehaviour {
 		MainMethod ();
 	}
 
+	// A press can fall on a frame with no physics step, so its start point is also taken here.
+	void Update () {
+		if (Input.GetMouseButtonDown (0)) {
+			lastPos = Input.mousePosition;
+		}
+	}
+
 	// Метод, который проверяет какой тип управления  и делает выбор
 	// Сначала смотрим если тип управления мышкой, то проверяем  зажали мы кнопку или нет, если зажали поворачиваем машину, если нет запускаем автоповорот 
 	// Если тип управления тачом, проверяем тачи на экран, если их 1,  то крутим машину, если их несколько то запускаем автоповорот 

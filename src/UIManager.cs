@@ -561,13 +561,17 @@ public class UIManager : MonoBehaviour
         {
             PromoManager.GamesCount++;
             // The local player's row is found by comparing the shown name with the saved nickname.
-            // If two rows share that name, the first one wins.
-            var position = rankPositions.FirstOrDefault(x => x.textName.text == PlayerPrefs.GetString("nickname")).textRank.text;
-            var scores = rankPositions.FirstOrDefault(x => x.textName.text == PlayerPrefs.GetString("nickname")).textScores.text;
+            // If two rows share that name, the first one wins; with no such row (more players than
+            // rows) no place or scores are logged.
+            var position = rankPositions.FirstOrDefault(x => x.textName.text == PlayerPrefs.GetString("nickname"))?.textRank.text;
+            var scores = rankPositions.FirstOrDefault(x => x.textName.text == PlayerPrefs.GetString("nickname"))?.textScores.text;
 
             AnalyticsAssistant.LogEvent("Game", "games", PromoManager.GamesCount);
-            AnalyticsAssistant.LogEvent("Game", "place_" + position, 1);
-            AnalyticsAssistant.LogEvent("Game", "scores", scores);
+            if (position != null)
+            {
+                AnalyticsAssistant.LogEvent("Game", "place_" + position, 1);
+                AnalyticsAssistant.LogEvent("Game", "scores", scores);
+            }
         }
 
         isFinished = true;

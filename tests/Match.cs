@@ -170,9 +170,11 @@ public class FinishTests : MatchTest
     }
 
     [Fact]
-    public void SpectatingEndsInTheTable_SpectateToggles_BattleShowsDestructions_TableKeepsItsRows()
+    public void SpectatingEndsInTheTable_SpectateToggles_BattleShowsDestructions_TableKeepsItsRows_APlayerBelowThemStillFinishes()
     {
         Fight();
+        PlayersPool.instance.players.Add(new PlayerData { player = { name = "Zed" } });
+        foreach (var p in PlayersPool.instance.players.Skip(1)) p.player.scores = 1;
         Mine.CarDestroy();
         EngineHost.Seconds(1);
         Assert.True(Mine.isBoom);
@@ -181,16 +183,14 @@ public class FinishTests : MatchTest
         EngineHost.Seconds(6);
         Assert.Empty(EngineHost.Errors);
         Assert.True(UI<GameObject>("FinishUI").activeSelf);
+        Assert.Equal(new[] { "Game games=1" }, FirebaseAnalytics.Logged);
+        Assert.Equal(6, UIManager.main.rankPositions.Count(r => r.gameObject.activeSelf));
         Assert.True(UIManager.main.rankPositions[0].textDestructions.gameObject.activeSelf);
         Click("btnFinishSpectate");
         Assert.False(UI<GameObject>("FinishUI").activeSelf);
         Assert.True(UIManager.main.arrowsParent.activeSelf);
         Click("btnFinishSpectate");
         Assert.True(UI<GameObject>("FinishUI").activeSelf);
-
-        PlayersPool.instance.players.Add(new PlayerData());
-        UIManager.main.CountScoresTable();
-        Assert.Equal(6, UIManager.main.rankPositions.Count(r => r.gameObject.activeSelf));
     }
 
     [Fact]

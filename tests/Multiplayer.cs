@@ -92,9 +92,12 @@ public class OnlineMatchTests : GameTest
         Assert.Equal(2, PlayersPool.instance.GetID(bob.ID));
         Assert.Equal(-2, PlayersPool.instance.GetID(99));
 
-        var annCar = PhotonHost.InstantiateRemote(ann, "Prefabs/Vehicles/Bus", Vector3.zero, Quaternion.identity).GetComponent<PlayerSync>();
         var bobCar = PhotonHost.InstantiateRemote(bob, "Prefabs/Vehicles/Jeep", Vector3.zero, Quaternion.identity).GetComponent<PlayerSync>();
         Assert.Equal(GameInit.instance.startPositions[2].transform.position, bobCar.correctPlayerPos);
+        bobCar.playerCarController.playerData.player.IsLoaded = false;
+        PlayersPool.instance.OnLoaded(bob.ID);
+        Assert.True(bobCar.playerCarController.playerData.player.IsLoaded);
+        var annCar = PhotonHost.InstantiateRemote(ann, "Prefabs/Vehicles/Bus", Vector3.zero, Quaternion.identity).GetComponent<PlayerSync>();
         Assert.True(PlayersPool.instance.IsAllLoaded);
         Assert.Equal(new[] { 1, 2, 3 }, PlayersPool.instance.players.Select(p => p.player.networkID).ToArray());
         Assert.Equal(1, PlayersPool.instance.GetID(ann.ID));

@@ -25,7 +25,7 @@ public class LoadingOverlayTests : EngineTest
     }
 
     [Fact]
-    public void ShowFadesInThenCallsBack_HideInstantCallsBackAtFrameEnd()
+    public void ShowFadesInThenCallsBack_HideInstantCallsBackAtFrameEnd_HideTurnsAFadeInBack()
     {
         EngineHost.Scene("A", () => MakeOverlay());
         EngineHost.Load("A");
@@ -44,6 +44,12 @@ public class LoadingOverlayTests : EngineTest
         Assert.False(hidden);
         EngineHost.Frames(1);
         Assert.True(hidden);
+
+        LOADING.Show();
+        EngineHost.Frames(10);
+        LOADING.Hide();
+        EngineHost.Seconds(1.1f);
+        Assert.Equal(0, LOADING.main.Get<CanvasGroup>("canvasGroup").alpha);
     }
 
     [Fact]
