@@ -15,7 +15,7 @@ public class ChangeItem : MonoBehaviour
     public int CurrentArenaID;
     private int CurrentCarListID;
 
-    private bool IsInited;
+    private bool IsLoading;
 
     /// <summary>
     /// These static accessors throw if no ChangeItem instance exists.
@@ -66,11 +66,10 @@ public class ChangeItem : MonoBehaviour
 
     public void LoadCarByCarID(int carID)
     {
-        // IsInited works as a loading lock. CreateCar clears it, and until then further requests
-        // are ignored.
-        if (CurrentCarID == carID || IsInited) return;
+        // Further requests are ignored while a car is loading, until CreateCar clears IsLoading.
+        if (CurrentCarID == carID || IsLoading) return;
 
-        IsInited = true;
+        IsLoading = true;
         StartCoroutine(StartLoading(carID));
     }
 
@@ -91,9 +90,9 @@ public class ChangeItem : MonoBehaviour
     {
 
        
-        // LoadType 0 loads the prefab from the asset bundle. Any other value loads it from
+        // STREAMING_ASSETS loads the prefab from the asset bundle. Any other value loads it from
         // Resources by the same car name.
-        GameObject car = Instantiate((ASSETBUNDLES.LoadType == 0) ?  ASSETBUNDLES.LoadAsset<GameObject>(ASSETBUNDLES.KeyCars, ContentManager.Cars[carID]): Resources.Load<GameObject>("Prefabs/Vehicles/"+ContentManager.Cars[carID]));
+        GameObject car = Instantiate((ASSETBUNDLES.LoadType == ASSETBUNDLES.LOADTYPE.STREAMING_ASSETS) ?  ASSETBUNDLES.LoadAsset<GameObject>(ASSETBUNDLES.KeyCars, ContentManager.Cars[carID]): Resources.Load<GameObject>("Prefabs/Vehicles/"+ContentManager.Cars[carID]));
         if(ContentManager.Cars[carID] == "Bus")
 		{
             car.transform.localScale = new Vector3(0.75f, 0.75f, 0.75f);
@@ -131,7 +130,7 @@ public class ChangeItem : MonoBehaviour
         carTransform.SetParent(transformPos);
         CarTransform.SetPositionAndRotation(transformPos.position, transformPos.rotation);
 
-        IsInited = false;
+        IsLoading = false;
         CurrentCarID = carID;
         // CarPlus and CarMinus step through this key-order index.
         CurrentCarListID = ContentManager.Cars.Keys.ToList().IndexOf(carID);

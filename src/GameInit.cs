@@ -69,7 +69,7 @@ public class GameInit : MonoBehaviour
 	/// </summary>
 	private static GameObject Load(string bundle, string folder, string name)
 	{
-		return ASSETBUNDLES.LoadType == 0 ? ASSETBUNDLES.LoadAsset<GameObject>(bundle, name) : Resources.Load<GameObject>(folder + name);
+		return ASSETBUNDLES.LoadType == ASSETBUNDLES.LOADTYPE.STREAMING_ASSETS ? ASSETBUNDLES.LoadAsset<GameObject>(bundle, name) : Resources.Load<GameObject>(folder + name);
 	}
 
 	public void CreateClient(RCCCarControllerV2 controller, PhotonPlayer sender, bool isMine)
