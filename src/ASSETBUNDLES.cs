@@ -143,7 +143,7 @@ public class ASSETBUNDLES : MonoBehaviour {
 
             // Overall progress equals the completed bundles plus the current fraction, divided by
             // the count. With two bundles and the second at 0.5, that is (0.5 + 1) / 2 = 0.75.
-            if (progress != null) progress((p * 1f + loadBundleID) / bundleList.Count);
+            if (progress != null) progress((p + loadBundleID) / bundleList.Count);
         },  FCall);
     }
 

@@ -123,7 +123,7 @@ public class AudioManager : MonoBehaviour {
         VolumeMusic = value;
     }
 
-    static public new float VolumeSound
+    static public float VolumeSound
     {
         get
         {
@@ -139,7 +139,7 @@ public class AudioManager : MonoBehaviour {
         }
     }
 
-    static public new float VolumeMusic
+    static public float VolumeMusic
     {
         get
         {

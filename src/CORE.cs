@@ -116,8 +116,7 @@ public class CORE : MonoBehaviour
     {
         get
         {
-            VersionController.Versions buffVersion = VersionController.Version;
-            switch (buffVersion)
+            switch (VersionController.Version)
             {
                 case VersionController.Versions.PAID:
                     return main._appleIDPaid;

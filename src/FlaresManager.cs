@@ -31,9 +31,7 @@ public class FlaresManager : MonoBehaviour {
 		// Every child Light that is not a spot, point and directional lights included, goes in the
 		// area list.
 		listFalyers.AddRange (panelFlares.GetComponentsInChildren <LensFlare> ());
-		List <Light> resTemp = new List <Light> ();
-		resTemp.AddRange (panelFlares.GetComponentsInChildren <Light> ());
-		foreach (Light item in resTemp) {
+		foreach (Light item in panelFlares.GetComponentsInChildren <Light> ()) {
             if (item.type == LightType.Spot) {
 				listSpotLights.Add (item);
 			} else {

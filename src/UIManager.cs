@@ -175,9 +175,9 @@ public class UIManager : MonoBehaviour
         DefaultCamToggle.onValueChanged.AddListener(delegate (bool x) { ToggleCamEnabled(x); });
         // A missing key counts as on. The slider callbacks above have already set this toggle
         // before its listener existed, and this line replaces that with the stored choice.
-        DefaultCamToggle.isOn = PlayerPrefs.HasKey("DefaultCam") ? PlayerPrefs.GetInt("DefaultCam") == 1 ? true : false : true;
+        DefaultCamToggle.isOn = PlayerPrefs.HasKey("DefaultCam") ? PlayerPrefs.GetInt("DefaultCam") == 1 : true;
         SlowMotionToggle.onValueChanged.AddListener(delegate (bool x) { ToggleSlowMotion(x); });
-        SlowMotionToggle.isOn = PlayerPrefs.HasKey("isSlowMotion") ? PlayerPrefs.GetInt("isSlowMotion") == 1 ? true : false : true;
+        SlowMotionToggle.isOn = PlayerPrefs.HasKey("isSlowMotion") ? PlayerPrefs.GetInt("isSlowMotion") == 1 : true;
 
         btnSettingsBack.onClick.AddListener(ButtonBack);
 

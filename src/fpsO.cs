@@ -14,7 +14,7 @@ public class fpsO : MonoBehaviour {
 		gs.normal.textColor = Color.green;
   }
   void OnGUI() {
-    GUILayout.Label(""+fps.ToString("f2"), gs);
+    GUILayout.Label(fps.ToString("f2"), gs);
   }
   void  Update() {
 		++frames;
