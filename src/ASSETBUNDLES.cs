@@ -216,7 +216,7 @@ public class ASSETBUNDLES : MonoBehaviour {
 
     }
 
-    IEnumerator LoadBundleCoroutine(AssetBundleCreateRequest r, string bundleKey, UnityAction<float> OnLoading, UnityAction OnFiniseh)
+    IEnumerator LoadBundleCoroutine(AssetBundleCreateRequest r, string bundleKey, UnityAction<float> OnLoading, UnityAction OnFinished)
     {
         // Progress is reported once per frame while below 1. The yield on r then waits until the
         // bundle is ready.
@@ -231,7 +231,7 @@ public class ASSETBUNDLES : MonoBehaviour {
 
         Bundles.Add(bundleKey, r.assetBundle);
 
-        OnFiniseh();
+        OnFinished();
     }
 
     /// <summary>

@@ -163,7 +163,7 @@ public class MultiplayerSystem : MonoBehaviour
 		}
 	}
 
-	void UpdateFriends()
+	void PrintNetworkStatistics()
 	{
 		print("PhotonNetwork.countOfPlayers-" + PhotonNetwork.countOfPlayers+"\n"+
 	"PhotonNetwork.countOfPlayersInRooms-"+PhotonNetwork.countOfPlayersInRooms+ "\nPhotonNetwork.countOfPlayersOnMaster-"+ PhotonNetwork.countOfPlayersOnMaster + "\nPhotonNetwork.countOfRooms-"+ PhotonNetwork.countOfRooms +"\n"+
@@ -229,7 +229,7 @@ public class MultiplayerSystem : MonoBehaviour
 	void OnReceivedRoomListUpdate()
 	{
 
-		UpdateFriends();
+		PrintNetworkStatistics();
 
 		print("OnReceivedRoomListUpdate");
 

@@ -44,10 +44,10 @@ public class PlayerSync : Photon.MonoBehaviour
 			// is 1 m ahead.
 			Vector3 estimatedPos = correctPlayerPos + (currentVelocity * (Time.time - updateTime));
 
-			float MotorsDist = Vector3.Distance(transform.position, correctPlayerPos);
+			float distance = Vector3.Distance(transform.position, correctPlayerPos);
 			// The distance is to the last received position. Beyond 15 m the car snaps instead of
 			// gliding.
-			if (MotorsDist < 15f)
+			if (distance < 15f)
 			{
 				// In FixedUpdate deltaTime equals the fixed step, so at 0.02 s each step closes
 				// 10% of the gap.

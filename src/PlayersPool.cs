@@ -65,14 +65,14 @@ public class PlayersPool : MonoBehaviour
 
 		if (Game.IsOnline && players.Count < PhotonNetwork.playerList.Length)
 		{
-			List<PhotonPlayer> tmp = new List<PhotonPlayer>();
-			tmp.AddRange(PhotonNetwork.playerList);
-			tmp = tmp.OrderBy(x => x.ID).ToList();
-			foreach (var p in tmp)
+			List<PhotonPlayer> roomPlayers = new List<PhotonPlayer>();
+			roomPlayers.AddRange(PhotonNetwork.playerList);
+			roomPlayers = roomPlayers.OrderBy(x => x.ID).ToList();
+			foreach (var p in roomPlayers)
 			{
 				if (p.ID == networkID)
 				{
-					id = tmp.IndexOf(p);
+					id = roomPlayers.IndexOf(p);
                 }
 			}
 		}
