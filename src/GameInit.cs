@@ -83,10 +83,10 @@ public class GameInit : MonoBehaviour
 		data.player.name = name;
 		data.player.networkID = networkID;
 		data.player.Lives = Game.Settings.Lives;
-		data.player.IsLoaded = true;
 		data.vehicle.name = controller.name;
 		controller.playerData = data;
 		PlayersPool.instance.Add(data);
+		PlayersPool.instance.OnLoaded(networkID);
 
 		controller.UIobjs = new GameObject[] { Instantiate(arrowPrefab, UIManager.main.arrowsParent.transform), Instantiate(labelPrefab, controller.transform) };
 		Text label = controller.UIobjs[1].GetComponentInChildren<Text>();

@@ -94,8 +94,6 @@ public class OnlineMatchTests : GameTest
 
         var bobCar = PhotonHost.InstantiateRemote(bob, "Prefabs/Vehicles/Jeep", Vector3.zero, Quaternion.identity).GetComponent<PlayerSync>();
         Assert.Equal(GameInit.instance.startPositions[2].transform.position, bobCar.correctPlayerPos);
-        bobCar.playerCarController.playerData.player.IsLoaded = false;
-        PlayersPool.instance.OnLoaded(bob.ID);
         Assert.True(bobCar.playerCarController.playerData.player.IsLoaded);
         var annCar = PhotonHost.InstantiateRemote(ann, "Prefabs/Vehicles/Bus", Vector3.zero, Quaternion.identity).GetComponent<PlayerSync>();
         Assert.True(PlayersPool.instance.IsAllLoaded);
