@@ -86,7 +86,7 @@ public static class Program
         {
             EngineHost.Frames(1);
             if (!PhotonNetwork.inRoom || !GameInit.instance) continue;
-            foreach (var p in PhotonNetwork.playerList.Where(p => p.ID != PhotonNetwork.player.ID && !PlayersPool.instance.players.Any(d => d.player.networkID == p.ID)).ToList())
+            foreach (var p in PhotonNetwork.playerList.Where(p => p.ID != PhotonNetwork.player.ID && !PlayersPool.instance.IsPlayerExist(p.ID)).ToList())
             {
                 int id = PlayersPool.instance.GetID(p.ID);
                 var start = GameInit.instance.startPositions[id].transform;
